@@ -1,0 +1,17 @@
+namespace AssemblyCSharp
+{
+	public class AxiomEvaluator
+	{
+		public AxiomEvaluator ()
+		{
+		}
+
+		/// <summary>
+		/// Always false; this base evaluator never holds.
+		/// </summary>
+		public bool evaluate()
+		{
+			return false;
+		}
+	}
+}
