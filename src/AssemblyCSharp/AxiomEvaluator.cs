@@ -9,7 +9,7 @@ namespace AssemblyCSharp
 		/// <summary>
 		/// Always false; this base evaluator never holds.
 		/// </summary>
-		public bool evaluate()
+		public virtual bool evaluate()
 		{
 			return false;
 		}

@@ -1,6 +1,6 @@
 namespace AssemblyCSharp
 {
-	public class ValueAxiomEvaluator
+	public class ValueAxiomEvaluator : AxiomEvaluator
 	{
 		public bool value = true;
 		public ValueAxiomEvaluator ()
@@ -9,7 +9,7 @@ namespace AssemblyCSharp
 		/// <summary>
 		/// Returns the stored flag, true unless changed.
 		/// </summary>
-		public bool evaluate()
+		public override bool evaluate()
 		{
 			return value;
 		}
