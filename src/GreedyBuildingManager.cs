@@ -219,8 +219,6 @@ public class GreedyBuildingManager : MonoBehaviour {
 
 					currentRoom.children.Add (nextRoom);
 					currentRoom = nextRoom;
-					// The room is added to rooms a second time, so rooms holds duplicates.
-					rooms.Add(currentRoom);
 
 					if(currentRoom.level == levels)
 					{
@@ -323,7 +321,6 @@ public class GreedyBuildingManager : MonoBehaviour {
 					
 					currentRoom.children.Add (nextRoom);
 					currentRoom = nextRoom;
-					rooms.Add(currentRoom);
 				}
 			}
 		}

@@ -60,6 +60,17 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void drawsOneFloorARoomAndOneBackgroundACell() {
+		List<Room> rooms = building.rooms.Distinct().ToList();
+		List<string> drawn = new List<string>();
+		foreach(Transform t in GameObject.Find("Building").transform.Find("BG")) {
+			drawn.Add(t.gameObject.name);
+		}
+		Assert.Equal(rooms.Count, drawn.Count(n => n == "Floor"));
+		Assert.Equal(rooms.Sum(r => r.maxx - r.minx + 1), drawn.Count(n => n == "Background"));
+	}
+
+	[Fact]
 	public void walksTurnsAndComesToRest() {
 		float start = player.position.x;
 		Program.command("right 1");
