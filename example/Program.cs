@@ -168,7 +168,7 @@ public class Program {
 		foreach(Transform t in building.Find("Slots")) {
 			StairsComponent stairs = t.GetComponent<StairsComponent>();
 			string what = stairs != null ? (stairs.up ? "up" : "down") : t.GetComponent<DoorComponent>() != null ? "door" : "bag";
-			add(cells, t.position, " " + what + (t.Find("Icons") == null ? "" : shown(t.Find("Icons"), "Icon_", "")));
+			add(cells, t.position, " " + what + (t.Find("Icons") == null ? "" : shown(t.Find("Icons"), "Icon_", null)));
 		}
 		add(cells, player.position, " player");
 
@@ -183,8 +183,8 @@ public class Program {
 		Vector3 camera = GameObject.Find("Main Camera").transform.position;
 		return text + string.Format(CultureInfo.InvariantCulture, "player ({0:0.00}, {1:0.00}) camera ({2:0.00}, {3:0.00}) shows",
 			player.position.x, player.position.y, camera.x, camera.y)
-			+ shown(player.Find("BodyB/Bodies"), "", " ") + shown(player.Find("BodyB/HeadB/Hats"), "", " ")
-			+ shown(player.Find("BodyB/HeadB/Glasses"), "", " ") + shown(GameObject.Find("Message").transform, "", " Msg_bg");
+			+ shown(player.Find("BodyB/Bodies"), "", null) + shown(player.Find("BodyB/HeadB/Hats"), "", null)
+			+ shown(player.Find("BodyB/HeadB/Glasses"), "", null) + shown(GameObject.Find("Message").transform, "", "Msg_bg");
 	}
 
 	/// <summary>
@@ -206,7 +206,7 @@ public class Program {
 	static string shown(Transform parent, string prefix, string skip) {
 		string names = "";
 		foreach(Transform child in parent) {
-			if(child.gameObject.activeSelf && " " + child.gameObject.name != skip) {
+			if(child.gameObject.activeSelf && child.gameObject.name != skip) {
 				names += " " + child.gameObject.name.Substring(prefix.Length);
 			}
 		}

@@ -111,8 +111,10 @@ namespace UnityEngine
 				body.transform.position = body.transform.position + new Vector3(body.velocity.x * dt, body.velocity.y * dt);
 
 				BoxCollider2D own = body.GetComponent<BoxCollider2D>();
+				if (own == null)
+					continue;
 				foreach (BoxCollider2D trigger in triggers) {
-					if (own == null || trigger.gameObject == body.gameObject || !trigger.overlaps(own.min, own.max))
+					if (trigger.gameObject == body.gameObject || !trigger.overlaps(own.min, own.max))
 						continue;
 					m_touching.Add((own, trigger));
 					if (!before.Contains((own, trigger))) {
