@@ -51,11 +51,12 @@ public class GreedyBuildingManager : MonoBehaviour {
 		}while(!fillTargetPath());
 
 		
-		// Four branches are forced, each retried until it adds at least one room.
-		while (!tryBranch()) {}
-		while (!tryBranch()) {}
-		while (!tryBranch()) {}
-		while (!tryBranch()) {}
+		// Four branches are tried, each retried up to 1000 times until it adds at least one room, as
+		// there may be no space left for one.
+		for (int tries = 0; tries < 1000 && !tryBranch(); tries++) {}
+		for (int tries = 0; tries < 1000 && !tryBranch(); tries++) {}
+		for (int tries = 0; tries < 1000 && !tryBranch(); tries++) {}
+		for (int tries = 0; tries < 1000 && !tryBranch(); tries++) {}
 		
 		// Each room then grows until no more space; expandRoom returns true while it grew at all.
 		foreach (Room room in rooms) {
@@ -354,15 +355,15 @@ public class GreedyBuildingManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Grows by up to size cells, left with 50% chance else right, within -9 to 9; false only if
-	/// nothing grew.
+	/// Grows by up to size cells, left with 50% chance or when the right is taken, else right, within
+	/// -9 to 9; false only if nothing grew.
 	/// </summary>
 	bool expandRoom(Room room, int size) {
 		int currentSize = size;
 
 		while (currentSize != 0) {
 			bool foundSpace = false;
-			if(Random.value < 0.5f && room.minx - 1 > -10 && !gridToRoom.ContainsKey(new Vector2(room.minx - 1, room.level))) {
+			if((Random.value < 0.5f || room.maxx + 1 >= 10 || gridToRoom.ContainsKey(new Vector2(room.maxx + 1, room.level))) && room.minx - 1 > -10 && !gridToRoom.ContainsKey(new Vector2(room.minx - 1, room.level))) {
 				currentSize--;
 				room.minx--;
 				gridToRoom.Add(new Vector2(room.minx, room.level), room);

@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class GameTests {
 	public GameTests() {
-		Program.load(new string[] { "3" });
+		Program.load(new string[] { "1" });
 	}
 
 	static Transform player { get { return GameObject.Find("Player").transform; } }
@@ -57,6 +57,10 @@ public class GameTests {
 				Assert.Equal(new Vector3(slot.Key.x * 7, slot.Key.y * 7), slot.Value.transform.position);
 			}
 		}
+
+		// Seed 30 leaves no space for a fourth branch; the building is finished all the same.
+		Assert.True(System.Threading.Tasks.Task.Run(() => Program.load(new string[] { "30" })).Wait(10000));
+		Assert.Single(slots<BagComponenr>());
 	}
 
 	[Fact]
