@@ -363,13 +363,14 @@ public class GreedyBuildingManager : MonoBehaviour {
 
 		while (currentSize != 0) {
 			bool foundSpace = false;
-			if((Random.value < 0.5f || room.maxx + 1 >= 10 || gridToRoom.ContainsKey(new Vector2(room.maxx + 1, room.level))) && room.minx - 1 > -10 && !gridToRoom.ContainsKey(new Vector2(room.minx - 1, room.level))) {
+			bool rightFree = room.maxx + 1 < 10 && !gridToRoom.ContainsKey(new Vector2(room.maxx + 1, room.level));
+			if((Random.value < 0.5f || !rightFree) && room.minx - 1 > -10 && !gridToRoom.ContainsKey(new Vector2(room.minx - 1, room.level))) {
 				currentSize--;
 				room.minx--;
 				gridToRoom.Add(new Vector2(room.minx, room.level), room);
 				foundSpace = true;
 			}
-			if(!foundSpace && room.maxx + 1 < 10 && !gridToRoom.ContainsKey(new Vector2(room.maxx + 1, room.level))) {
+			if(!foundSpace && rightFree) {
 				currentSize--;
 				room.maxx++;
 				gridToRoom.Add(new Vector2(room.maxx, room.level), room);
