@@ -28,17 +28,17 @@ public class CharacterMotor : MonoBehaviour {
 
 					// Door types map 1 to hat, 2 to glasses, 3 to body; any other type changes no
 					// visuals but still shows a message.
-					if(door.type == 1)
+					if(door.type == DoorComponent.T_HAT)
 					{
 						visuals.hatId = door.id;
 						visuals.updateVisualSet();
 					}
-					else if(door.type == 3)
+					else if(door.type == DoorComponent.T_BODY)
 					{
 						visuals.bodyId = door.id;
 						visuals.updateVisualSet();
 					}
-					else if(door.type == 2)
+					else if(door.type == DoorComponent.T_GLASSES)
 					{
 						visuals.glassesId = door.id;
 						visuals.updateVisualSet();
@@ -72,15 +72,15 @@ public class CharacterMotor : MonoBehaviour {
 						CharacterVisuals visuals = GetComponent<CharacterVisuals>();
 						// A locked stair is skipped unless the matching worn item has the stair's
 						// id, letting another overlapping stair be tried.
-						if(stair.type == 1 && visuals.hatId != stair.id)
+						if(stair.type == DoorComponent.T_HAT && visuals.hatId != stair.id)
 						{
 							continue;
 						}
-						else if(stair.type == 3 && visuals.bodyId != stair.id)
+						else if(stair.type == DoorComponent.T_BODY && visuals.bodyId != stair.id)
 						{
 							continue;
 						}
-						else if(stair.type == 2 && visuals.glassesId != stair.id)
+						else if(stair.type == DoorComponent.T_GLASSES && visuals.glassesId != stair.id)
 						{
 							continue;
 						}
@@ -116,15 +116,15 @@ public class CharacterMotor : MonoBehaviour {
 					if(stair.closed == true)
 					{
 						CharacterVisuals visuals = GetComponent<CharacterVisuals>();
-						if(stair.type == 1 && visuals.hatId != stair.id)
+						if(stair.type == DoorComponent.T_HAT && visuals.hatId != stair.id)
 						{
 							continue;
 						}
-						else if(stair.type == 3 && visuals.bodyId != stair.id)
+						else if(stair.type == DoorComponent.T_BODY && visuals.bodyId != stair.id)
 						{
 							continue;
 						}
-						else if(stair.type == 2 && visuals.glassesId != stair.id)
+						else if(stair.type == DoorComponent.T_GLASSES && visuals.glassesId != stair.id)
 						{
 							continue;
 						}
