@@ -90,7 +90,7 @@ public class CharacterMotor : MonoBehaviour {
 					stair.closed = false;
 					stair.updateVisual();
 					stair.pair.closed = false;
-										stair.pair.updateVisual();
+					stair.pair.updateVisual();
 
 
 					// Lifts the player half a unit above the paired stair.

@@ -103,13 +103,13 @@ public class GreedyBuildingManager : MonoBehaviour {
 				GameObject bg = Instantiate(backgroundPrefab) as GameObject;
 				bg.transform.parent = m_bg_container.transform;
 				// Each grid cell is 7 units wide and each level 7 units high.
-				bg.transform.localPosition = new Vector3(i*7,(float)(room.level*7),0);
+				bg.transform.localPosition = new Vector3(i*7,room.level*7,0);
 			}
 
 			GameObject floor = new GameObject();
 			floor.name = "Floor";
 			floor.transform.parent = m_bg_container.transform;
-			floor.transform.localPosition = new Vector3 (room.minx * 7, (float)(room.level*7), 0);
+			floor.transform.localPosition = new Vector3 (room.minx * 7, room.level*7, 0);
 
 			BoxCollider2D coll = floor.AddComponent<BoxCollider2D>();
 			// Collider spans the room: with minx 0 and maxx 4 it is 35 wide, centred 14 to the
@@ -197,8 +197,7 @@ public class GreedyBuildingManager : MonoBehaviour {
 					rooms.Add (nextRoom);
 					for(int i = nextRoom.minx;i<=nextRoom.maxx;i++)
 					{
-						// The Vector3 key converts to Vector2, matching the grid's key type.
-						gridToRoom.Add(new Vector3(i, nextRoom.level), nextRoom);
+						gridToRoom.Add(new Vector2(i, nextRoom.level), nextRoom);
 					}
 
 					// The stair in the lower room points up and the other down, so up and down
@@ -305,7 +304,7 @@ public class GreedyBuildingManager : MonoBehaviour {
 					rooms.Add (nextRoom);
 					for(int i = nextRoom.minx;i<=nextRoom.maxx;i++)
 					{
-						gridToRoom.Add(new Vector3(i, nextRoom.level), nextRoom);
+						gridToRoom.Add(new Vector2(i, nextRoom.level), nextRoom);
 					}
 					
 					GameObject stairsInCurrentRoom = Instantiate(nextRoom.level - currentRoom.level > 0 ? stairsUpPrefab : stairsDownPrefab) as GameObject;
