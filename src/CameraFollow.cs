@@ -12,7 +12,7 @@ public class CameraFollow : MonoBehaviour {
 	void Update () {
 		// With no target the camera stays where it is.
 		if(target != null) {
-			transform.position = target.transform.position + offset;
+			transform.position = target.position + offset;
 		}
 	}
 }

@@ -18,8 +18,8 @@ public class MessageComponent : MonoBehaviour {
 			child.gameObject.SetActive(false);		
 		}
 
-		transform.transform.FindChild ("Msg_" + msg).gameObject.SetActive(true);
-		transform.transform.FindChild ("Msg_bg").gameObject.SetActive(true);
+		transform.FindChild ("Msg_" + msg).gameObject.SetActive(true);
+		transform.FindChild ("Msg_bg").gameObject.SetActive(true);
 
 
 		message = true;
