@@ -152,25 +152,25 @@ public class GreedyBuildingManager : MonoBehaviour {
 		// Climbs or drops until a room at the top level exists; failure means a restart.
 		while (currentRoom.level != levels) {
 
-			List<Vector2> emptyupbox;
+			List<Vector2> emptyCells;
 			if (Random.value > upChance) {
-				emptyupbox = FindEmptyCells (currentRoom, true);
+				emptyCells = FindEmptyCells (currentRoom, true);
 
-				if(emptyupbox.Count == 0)
+				if(emptyCells.Count == 0)
 				{
-					emptyupbox = FindEmptyCells (currentRoom, false);
+					emptyCells = FindEmptyCells (currentRoom, false);
 				}
 
 			} else {
-				emptyupbox = FindEmptyCells (currentRoom, false);
+				emptyCells = FindEmptyCells (currentRoom, false);
 				
-				if(emptyupbox.Count == 0)
+				if(emptyCells.Count == 0)
 				{
-					emptyupbox = FindEmptyCells (currentRoom, true);
+					emptyCells = FindEmptyCells (currentRoom, true);
 				}
 			}
 
-			if(emptyupbox.Count == 0)
+			if(emptyCells.Count == 0)
 			{
 				// With no free neighbour cell the room grows by 0 or 1 cells; growing none counts
 				// as failure.
@@ -183,7 +183,7 @@ public class GreedyBuildingManager : MonoBehaviour {
 			{
 				// Random.Range with int bounds excludes the upper bound, so the index stays in
 				// range.
-				Vector2 targetempty = emptyupbox[Mathf.RoundToInt(Random.Range(0,emptyupbox.Count))];
+				Vector2 targetempty = emptyCells[Mathf.RoundToInt(Random.Range(0,emptyCells.Count))];
 				Room nextRoom = makeRoom (targetempty, Mathf.RoundToInt(Random.Range(3,5)), Random.value<rightChance);
 
 
@@ -259,25 +259,25 @@ public class GreedyBuildingManager : MonoBehaviour {
 		// Returns true only when at least one room was added.
 		while (currentRoom.level < levels-1) {
 			
-			List<Vector2> emptyupbox;
+			List<Vector2> emptyCells;
 			if (Random.value > upChance) {
-				emptyupbox = FindEmptyCells (currentRoom, true);
+				emptyCells = FindEmptyCells (currentRoom, true);
 				
-				if(emptyupbox.Count == 0)
+				if(emptyCells.Count == 0)
 				{
-					emptyupbox = FindEmptyCells (currentRoom, false);
+					emptyCells = FindEmptyCells (currentRoom, false);
 				}
 				
 			} else {
-				emptyupbox = FindEmptyCells (currentRoom, false);
+				emptyCells = FindEmptyCells (currentRoom, false);
 				
-				if(emptyupbox.Count == 0)
+				if(emptyCells.Count == 0)
 				{
-					emptyupbox = FindEmptyCells (currentRoom, true);
+					emptyCells = FindEmptyCells (currentRoom, true);
 				}
 			}
 			
-			if(emptyupbox.Count == 0)
+			if(emptyCells.Count == 0)
 			{
 				Debug.Log("f:" + 1);
 				if(!expandRoom(currentRoom,Mathf.RoundToInt(Random.Range(0,3))))
@@ -288,7 +288,7 @@ public class GreedyBuildingManager : MonoBehaviour {
 			}
 			else
 			{
-				Vector2 targetempty = emptyupbox[Mathf.RoundToInt(Random.Range(0,emptyupbox.Count))];
+				Vector2 targetempty = emptyCells[Mathf.RoundToInt(Random.Range(0,emptyCells.Count))];
 				Room nextRoom = makeRoom (targetempty, Mathf.RoundToInt(Random.Range(3,5)), Random.value<rightChance);
 				
 				
