@@ -7,7 +7,6 @@ namespace UnityEngine
 	public record struct Vector2(float x, float y)
 	{
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y); }
 	}
 
 	public record struct Vector3(float x, float y, float z)
